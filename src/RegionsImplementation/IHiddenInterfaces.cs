@@ -1,0 +1,8 @@
+namespace FENNELIN.Regions
+{
+    interface IAzureSettings
+    {
+        string AzureTableDataConnectionString { get; set; }
+        string RegionsTableName { get; set; }
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.WindowsAzure.StorageClient;
+
+namespace FENNELIN.Regions
+{
+    public class RegionsSource
+    {
+        private readonly RegionsServiceContext _projectDataServiceContext;
+
+        public RegionsSource()
+        {
+            var account = AzureTableInitialization.GetAccount();
+            _projectDataServiceContext = new RegionsServiceContext(account.TableEndpoint.ToString(), account.Credentials);
+        }
+
+        public IEnumerable<RegionsModel> Read(string prefix)
+        {
+            IQueryable<RegionsModel> test;
+            if (string.IsNullOrEmpty(prefix)) return null;
+
+            var partitionKey = prefix;
+            if (string.IsNullOrEmpty(partitionKey)) return null;
+
+            // don't track this query
+            _projectDataServiceContext.MergeOption = System.Data.Services.Client.MergeOption.NoTracking;
+
+            try
+            {
+                test = _projectDataServiceContext.RegionsTable.Where(c => c.PartitionKey == partitionKey);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+
+            try
+            {
+                var results = test.AsTableServiceQuery<RegionsModel>().Execute();
+                return results;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        public RegionsModel Read(string prefix, int regionID)
+        {
+            RegionsModel result;
+
+            if (string.IsNullOrEmpty(prefix)) return null;
+
+            var partitionKey = prefix;
+            var rowKey = regionID.ToString();
+            if (string.IsNullOrEmpty(partitionKey)) return null;
+
+            // don't track this query
+            _projectDataServiceContext.MergeOption = System.Data.Services.Client.MergeOption.NoTracking;
+
+            try
+            {
+                result = _projectDataServiceContext.RegionsTable.Where(c => c.PartitionKey == partitionKey && c.RowKey == rowKey).FirstOrDefault();
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+
+            return result;
+        }
+    }
+}
