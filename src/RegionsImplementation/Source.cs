@@ -17,7 +17,7 @@ namespace FENNELIN.Regions
 
         public IEnumerable<RegionsModel> Read(string prefix)
         {
-            IQueryable<RegionsModel> test;
+            IQueryable<RegionsModel> query;
             if (string.IsNullOrEmpty(prefix)) return null;
 
             var partitionKey = prefix;
@@ -28,7 +28,7 @@ namespace FENNELIN.Regions
 
             try
             {
-                test = _projectDataServiceContext.RegionsTable.Where(c => c.PartitionKey == partitionKey);
+                query = _projectDataServiceContext.RegionsTable.Where(c => c.PartitionKey == partitionKey);
             }
             catch (Exception)
             {
@@ -37,7 +37,7 @@ namespace FENNELIN.Regions
 
             try
             {
-                var results = test.AsTableServiceQuery<RegionsModel>().Execute();
+                var results = query.AsTableServiceQuery<RegionsModel>().Execute();
                 return results;
             }
             catch (Exception)
