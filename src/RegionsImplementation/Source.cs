@@ -37,8 +37,7 @@ namespace FENNELIN.Regions
 
             try
             {
-                var results = query.AsTableServiceQuery<RegionsModel>().Execute();
-                return results;
+                return query.AsTableServiceQuery<RegionsModel>().Execute();
             }
             catch (Exception)
             {
