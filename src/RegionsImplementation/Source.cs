@@ -7,12 +7,12 @@ namespace FENNELIN.Regions
 {
     public class RegionsSource
     {
-        private readonly RegionsServiceContext _projectDataServiceContext;
+        private readonly RegionsServiceContext _regionsServiceContext;
 
         public RegionsSource()
         {
             var account = AzureTableInitialization.GetAccount();
-            _projectDataServiceContext = new RegionsServiceContext(account.TableEndpoint.ToString(), account.Credentials);
+            _regionsServiceContext = new RegionsServiceContext(account.TableEndpoint.ToString(), account.Credentials);
         }
 
         public IEnumerable<RegionsModel> Read(string prefix)
@@ -24,11 +24,11 @@ namespace FENNELIN.Regions
             if (string.IsNullOrEmpty(partitionKey)) return null;
 
             // don't track this query
-            _projectDataServiceContext.MergeOption = System.Data.Services.Client.MergeOption.NoTracking;
+            _regionsServiceContext.MergeOption = System.Data.Services.Client.MergeOption.NoTracking;
 
             try
             {
-                query = _projectDataServiceContext.RegionsTable.Where(c => c.PartitionKey == partitionKey);
+                query = _regionsServiceContext.RegionsTable.Where(c => c.PartitionKey == partitionKey);
             }
             catch (Exception)
             {
@@ -56,11 +56,11 @@ namespace FENNELIN.Regions
             if (string.IsNullOrEmpty(partitionKey)) return null;
 
             // don't track this query
-            _projectDataServiceContext.MergeOption = System.Data.Services.Client.MergeOption.NoTracking;
+            _regionsServiceContext.MergeOption = System.Data.Services.Client.MergeOption.NoTracking;
 
             try
             {
-                result = _projectDataServiceContext.RegionsTable.Where(c => c.PartitionKey == partitionKey && c.RowKey == rowKey).FirstOrDefault();
+                result = _regionsServiceContext.RegionsTable.Where(c => c.PartitionKey == partitionKey && c.RowKey == rowKey).FirstOrDefault();
             }
             catch (Exception)
             {
